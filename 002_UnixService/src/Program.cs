@@ -33,6 +33,8 @@ namespace UnixService
                     shutdown();
                 }
             });
+            // A background thread, so it does not keep the process alive after Main returns.
+            thread.IsBackground = true;
             thread.Start();
 
             Console.WriteLine("Starting...");

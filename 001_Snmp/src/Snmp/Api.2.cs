@@ -124,11 +124,11 @@ namespace Snmp
     {
       Api.V3RequestData data = ((Api.Request.V3Request)matchValue).item;
       // Context is set only when present, so an earlier value on the device is kept otherwise.
-      if (data.hj != null)
+      if (data.contextValue != null)
       {
-        device.Context = data.hj.Value;
+        device.Context = data.contextValue.Value;
       }
-      Api.V3SecurityData security = data.hk;
+      Api.V3SecurityData security = data.securityValue;
       if (security is Api.V3SecurityData.Authorization)
       {
         Api.V3SecurityData.Authorization authorization = (Api.V3SecurityData.Authorization)security;
@@ -165,7 +165,7 @@ namespace Snmp
       {
         device.V3User = ((Api.V3SecurityData.Username)security).item.item;
       }
-      return createMonitorStruct(data.hi, i.Item2, i.Item3);
+      return createMonitorStruct(data.monitorDataValue, i.Item2, i.Item3);
     }
     
     /// <summary>

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.FSharp.Core;
-using AlveNix.Mellalio.Common.NetworkMonitoring;
+using AlveNix.Cag.Common.NetworkMonitoring;
 
 namespace Snmp
 {

@@ -232,16 +232,16 @@ namespace Snmp
                 {
                     Request.V3Request v3Request = (Request.V3Request)t;
                     V3RequestData v3Data = v3Request.item;
-                    id = v3Data.hh;
+                    id = v3Data.idInfoValue;
                     // Every IdInfo field except the first is copied from the existing value, so
                     // only the sequence number changes. The request data after the IdInfo is
                     // passed through as it is.
-                    return Request.NewV3Request(new V3RequestData(new IdInfo(i + 1, id.groupIdValue, id.deviceIdValue, id.groupNameValue, id.deviceDescValue, id.deviceEnabledValue, id.ipValue, id.versionValue, id.platformDeviceUidValue, id.platformMonitorUidValue, id.sendsEmailValue, id.createsTicketValue), v3Data.hi, v3Data.hj, v3Data.hk, v3Data.hl));
+                    return Request.NewV3Request(new V3RequestData(new IdInfo(i + 1, id.groupIdValue, id.deviceIdValue, id.groupNameValue, id.deviceDescValue, id.deviceEnabledValue, id.ipValue, id.versionValue, id.platformDeviceUidValue, id.platformMonitorUidValue, id.sendsEmailValue, id.createsTicketValue), v3Data.monitorDataValue, v3Data.contextValue, v3Data.securityValue, v3Data.agentEngineValue));
                 }
                 Request.V2Request v2Request = (Request.V2Request)t;
                 V2RequestData v2Data = v2Request.item;
-                id = v2Data.he;
-                return Request.NewV2Request(new V2RequestData(new IdInfo(i + 1, id.groupIdValue, id.deviceIdValue, id.groupNameValue, id.deviceDescValue, id.deviceEnabledValue, id.ipValue, id.versionValue, id.platformDeviceUidValue, id.platformMonitorUidValue, id.sendsEmailValue, id.createsTicketValue), v2Data.hf, v2Data.hg));
+                id = v2Data.idInfoValue;
+                return Request.NewV2Request(new V2RequestData(new IdInfo(i + 1, id.groupIdValue, id.deviceIdValue, id.groupNameValue, id.deviceDescValue, id.deviceEnabledValue, id.ipValue, id.versionValue, id.platformDeviceUidValue, id.platformMonitorUidValue, id.sendsEmailValue, id.createsTicketValue), v2Data.monitorDataValue, v2Data.communityValue));
             }
         }
         [Serializable]
@@ -516,7 +516,7 @@ namespace Snmp
             }
         }
         /// <summary>
-        /// Handles one mailbox message and hands the updated state to gf. The list of received
+        /// Handles one mailbox message and hands the updated state to CollectResponses. The list of received
         /// datagrams lives only in the Received field of this closure, never in shared mutable
         /// state, so only the mailbox's own processing loop reads or changes it.
         /// </summary>
@@ -540,7 +540,7 @@ namespace Snmp
                     CollectorMsg.Get get = (CollectorMsg.Get)msg;
                     FSharpAsyncReplyChannel<FSharpList<byte[]>> replyChannel = get.item;
                     replyChannel.Reply(this.Received);
-                    return Api.gf<TResult>(this.inbox, this.Received);
+                    return Api.CollectResponses<TResult>(this.inbox, this.Received);
                 }
                 // Any message that is not a Get is cast to Add. Add and Get are the only union
                 // cases, so this cast cannot fail.
@@ -548,7 +548,7 @@ namespace Snmp
                 byte[] datagram = add.item;
                 // New datagrams are put at the head of the list, so a batch is newest first. For
                 // example, receiving A and then B gives the list [B; A].
-                return Api.gf<TResult>(this.inbox, FSharpList<byte[]>.Cons(datagram, this.Received));
+                return Api.CollectResponses<TResult>(this.inbox, FSharpList<byte[]>.Cons(datagram, this.Received));
             }
         }
         internal class CollectorReceiveStep<TResult> : FSharpFunc<Unit, FSharpAsync<TResult>>
@@ -580,7 +580,7 @@ namespace Snmp
             /// </summary>
             public override FSharpAsync<Unit> Invoke(FSharpMailboxProcessor<CollectorMsg> inbox)
             {
-                return Api.gf<Unit>(inbox, FSharpList<byte[]>.Empty);
+                return Api.CollectResponses<Unit>(inbox, FSharpList<byte[]>.Empty);
             }
         }
         /// <summary>
