@@ -61,9 +61,9 @@ namespace SnmpSharpNet
 
         public int RequestId { get; set; }
 
-        public int ErrorStatus { get; set; }
+        internal int ErrorStatus { get; set; }
 
-        public int ErrorIndex { get; set; }
+        internal int ErrorIndex { get; set; }
 
         public VbCollection VbList { get; }
 

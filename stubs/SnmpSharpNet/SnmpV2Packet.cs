@@ -20,7 +20,7 @@ namespace SnmpSharpNet
             Community = new OctetString(community);
         }
 
-        public OctetString Community { get; }
+        internal OctetString Community { get; }
 
         public override Pdu Pdu => pdu;
 

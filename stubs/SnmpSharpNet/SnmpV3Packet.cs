@@ -27,7 +27,7 @@ namespace SnmpSharpNet
 
         public int MaxMessageSize { get; set; }
 
-        public bool Reportable { get; set; }
+        internal bool Reportable { get; set; }
 
         public UserSecurityModel USM { get; }
 

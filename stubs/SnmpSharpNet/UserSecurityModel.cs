@@ -39,11 +39,11 @@ namespace SnmpSharpNet
 
         public int EngineTime { get; set; }
 
-        public OctetString SecurityName { get; } = new OctetString();
+        internal OctetString SecurityName { get; } = new OctetString();
 
-        public AuthenticationDigests Authentication { get; set; }
+        internal AuthenticationDigests Authentication { get; set; }
 
-        public PrivacyProtocols Privacy { get; set; }
+        internal PrivacyProtocols Privacy { get; set; }
 
         /// <summary>Ku from the authentication password (not yet localized to an engine).</summary>
         internal byte[] AuthKey { get; set; }
