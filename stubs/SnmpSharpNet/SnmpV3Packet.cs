@@ -13,6 +13,7 @@ namespace SnmpSharpNet
         private const int UsmSecurityModel = 3;
         private const byte FlagAuth = 0x01;
         private const byte FlagPriv = 0x02;
+        // Every message this project sends asks for a Report when the agent refuses it.
         private const byte FlagReportable = 0x04;
 
         public SnmpV3Packet()
@@ -20,14 +21,11 @@ namespace SnmpSharpNet
             USM = new UserSecurityModel();
             ScopedPdu = new ScopedPdu();
             MaxMessageSize = 65507;
-            Reportable = true;
         }
 
         public int MessageId { get; set; }
 
         public int MaxMessageSize { get; set; }
-
-        internal bool Reportable { get; set; }
 
         public UserSecurityModel USM { get; }
 
@@ -107,7 +105,7 @@ namespace SnmpSharpNet
             byte[] msgData = priv
                 ? Ber.EncodeOctets(USM.Encrypt(scoped, engineId, USM.EngineBoots, USM.EngineTime, out privParameters))
                 : scoped;
-            byte flags = (byte)((auth ? FlagAuth : 0) | (priv ? FlagPriv : 0) | (Reportable ? FlagReportable : 0));
+            byte flags = (byte)((auth ? FlagAuth : 0) | (priv ? FlagPriv : 0) | FlagReportable);
             byte[] securityParameters = Ber.Tlv(Ber.Sequence,
                 Ber.EncodeOctets(engineId),
                 Ber.EncodeInteger(USM.EngineBoots),
@@ -186,7 +184,6 @@ namespace SnmpSharpNet
 
             MessageId = h.MessageId;
             MaxMessageSize = h.MaxSize;
-            Reportable = (h.Flags & FlagReportable) != 0;
             USM.EngineId.Set(h.EngineId);
             USM.EngineBoots = h.Boots;
             USM.EngineTime = h.Time;

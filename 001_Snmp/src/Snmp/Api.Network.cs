@@ -162,7 +162,7 @@ namespace Snmp
                 long untilNextSecond = 1000 - this.timer.ElapsedMilliseconds % 1000;
                 bool resend = untilNextSecond <= 100;
                 FSharpAsync<Unit> wait = FSharpAsync.Sleep(resend ? (int)untilNextSecond : 50);
-                FSharpAsync<Unit> again = resend ? Api.RunAllAsync(MapModule.ToList<int, FSharpAsync<Unit>>(pending).Select(kv => kv.Item2)) : ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
+                FSharpAsync<Unit> again = resend ? SendAll(pending) : ExtraTopLevelOperators.DefaultAsyncBuilder.Zero();
                 return ExtraTopLevelOperators.DefaultAsyncBuilder.Combine<FSharpList<a>>(wait, ExtraTopLevelOperators.DefaultAsyncBuilder.Combine<FSharpList<a>>(again, Api.ListenForResponsesAsync<a>(this.dec, this.udp, this.collector, listenCancel, this.timer, pending, results)));
             }
         }
@@ -195,8 +195,16 @@ namespace Snmp
                     m = m.Add(id.idValue, Api.SendDatagramAsync(udp, this.enc.Invoke(r), new IPEndPoint(IPAddress.Parse(id.ipValue), 161)));
                 }
                 Stopwatch timer = Stopwatch.StartNew();
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Combine<FSharpList<a>>(Api.RunAllAsync(MapModule.ToList<int, FSharpAsync<Unit>>(m).Select(kv => kv.Item2)), Api.ListenForResponsesAsync<a>(this.dec, udp, collector, listenCancel, timer, m, FSharpList<a>.Empty));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Combine<FSharpList<a>>(SendAll(m), Api.ListenForResponsesAsync<a>(this.dec, udp, collector, listenCancel, timer, m, FSharpList<a>.Empty));
             }
+        }
+
+        /// <summary>
+        /// Runs every send of the map, keyed by request id.
+        /// </summary>
+        internal static FSharpAsync<Unit> SendAll(FSharpMap<int, FSharpAsync<Unit>> sends)
+        {
+            return Api.RunAllAsync(MapModule.ToList<int, FSharpAsync<Unit>>(sends).Select(kv => kv.Item2));
         }
 
         [Serializable]
