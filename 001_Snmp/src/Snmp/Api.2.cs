@@ -20,8 +20,8 @@ namespace Snmp
     internal static Tuple<Api.ValidatedRequest, FSharpOption<SnmpPacket>, FSharpOption<Evaluation.EvaluationResult>> EvaluateValue(Tuple<Api.ValidatedRequest, FSharpOption<SnmpPacket>> i, Api.Request r, SnmpPacket p, Unit unitVar)
     {
       // Only the first variable binding of the response is evaluated; any further bindings in the
-      // same packet are ignored.
-      AsnType value = p.Pdu.VbList[0].Value;
+      // same packet are ignored. A response with no binding gives null, which ends as an error result.
+      AsnType value = p.Pdu.VbCount > 0 ? p.Pdu.VbList[0].Value : null;
       Rule rule = new Rule(GetGoodRequestData(r).ruleAlertValue, GetGoodRequestData(r).ruleDescValue);
       FSharpOption<Tuple<Op, SnmpValue>> parsed = Evaluation.parse(rule.fj);
       // F# None is represented as null, so a null here means the rule's alert text could not be
