@@ -216,21 +216,6 @@ namespace Snmp
             }
         }
 
-        [Serializable]
-        internal class ValidationLink : FSharpFunc<ValidatedRequest, ValidatedRequest>
-        {
-            [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-            public FSharpFunc<Request, ValidatedRequest> switchFunction;
-            internal ValidationLink(FSharpFunc<Request, ValidatedRequest> switchFunction)
-            {
-                this.switchFunction = switchFunction;
-            }
-            public override ValidatedRequest Invoke(ValidatedRequest twoTrackInput)
-            {
-                return Api.bind(this.switchFunction, twoTrackInput);
-            }
-        }
-
         public static ValidatedRequest ValidateEnabled(
               Request r
             )

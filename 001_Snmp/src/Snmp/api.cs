@@ -230,7 +230,7 @@ namespace Snmp
             // Each stage is bound onto the chain built so far, so the checks run in construction
             // order. Once a request turns Bad, bind stops the later checks from seeing it.
             FSharpFunc<Request, ValidatedRequest> withGoodTrack = new ValidationSeed();
-            FSharpFunc<ValidatedRequest, ValidatedRequest> partialArg0 = new ValidationLink(withGoodTrack);
+            FSharpFunc<ValidatedRequest, ValidatedRequest> partialArg0 = new SwitchBinderA(withGoodTrack);
             FSharpFunc<Request, ValidatedRequest> composedSwitch = new IpValidationStep(partialArg0);
             FSharpFunc<Request, ValidatedRequest> withV3Track = new V3SecurityValidator();
             FSharpFunc<ValidatedRequest, ValidatedRequest> partialArg0_1 = new SwitchBinderA(withV3Track);
