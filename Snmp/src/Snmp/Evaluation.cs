@@ -159,7 +159,7 @@ namespace Snmp
         }
 
         /// <summary>
-        /// The operator of each production of start, by production number (see q.u.Parser).
+        /// The operator of each production of start, by production number (see Parser).
         /// </summary>
         internal static readonly Op[] ProductionOps = new Op[] { null, Op.Equal, Op.NotEqual, Op.LessThan, Op.LessOrEqual, Op.GreaterThan, Op.GreaterOrEqual, Op.Equal, Op.NotEqual, Op.Contains, Op.NotContains, Op.NotEqual, Op.Contains, Op.NotContains };
 
@@ -242,7 +242,7 @@ namespace Snmp
         }
 
         /// <summary>
-        /// Parses a rule such as "(>) 90" or "(=) \"up\"" with the LALR tables of q.u.Parser.
+        /// Parses a rule such as "(>) 90" or "(=) \"up\"" with the LALR tables of Parser.
         /// Text after the literal is not read. An empty text, a character that starts no token or
         /// a syntax error gives None.
         /// </summary>
@@ -260,7 +260,7 @@ namespace Snmp
             while (true)
             {
                 int state = states.Peek();
-                int action = q.u.Parser.GotoTargets[state];
+                int action = Parser.GotoTargets[state];
                 if (action == 65535)
                 {
                     if (lookahead == null)
@@ -271,7 +271,7 @@ namespace Snmp
                             return null;
                         }
                     }
-                    action = LookupRow(q.u.Parser.ActionEntries, q.u.Parser.ActionOffsets[state], lookahead.Item1);
+                    action = LookupRow(Parser.ActionEntries, Parser.ActionOffsets[state], lookahead.Item1);
                 }
                 switch (action & 0xC000)
                 {
@@ -282,7 +282,7 @@ namespace Snmp
                         break;
                     case 0x4000:
                         int production = action & 0x3FFF;
-                        object[] symbols = new object[q.u.Parser.ExpectedCounts[production]];
+                        object[] symbols = new object[Parser.ExpectedCounts[production]];
                         for (int i = symbols.Length - 1; i >= 0; i--)
                         {
                             states.Pop();
@@ -301,8 +301,8 @@ namespace Snmp
                         {
                             value = Tuple.Create<Op, SnmpValue>(ProductionOps[production], (SnmpValue)symbols[symbols.Length - 1]);
                         }
-                        int nonterminal = q.u.Parser.RuleLengths[production];
-                        states.Push(LookupRow(q.u.Parser.StateTransitions, q.u.Parser.StartStates[nonterminal], states.Peek()));
+                        int nonterminal = Parser.RuleLengths[production];
+                        states.Push(LookupRow(Parser.StateTransitions, Parser.StartStates[nonterminal], states.Peek()));
                         values.Push(value);
                         break;
                     case 0xC000:

@@ -1,4 +1,4 @@
-namespace q.u {
+namespace Snmp {
 /// <summary>
 /// Every offset array must agree with the array it indexes. Lengthening or shortening one row means
 /// shifting every later offset by the same amount.
