@@ -116,9 +116,9 @@ namespace Snmp
         /// monitor data None, so it shows in the report.
         /// </summary>
         [Serializable]
-        internal class av : FSharpFunc<string, FSharpList<Request>>
+        internal class RequestDeserializer : FSharpFunc<string, FSharpList<Request>>
         {
-            internal av() { }
+            internal RequestDeserializer() { }
             public override FSharpList<Request> Invoke(string json)
             {
                 SnmpDocumentStruct document = JsonConvert.DeserializeObject<SnmpDocumentStruct>(json);
@@ -160,9 +160,9 @@ namespace Snmp
         /// A Good request gives its monitor data; a Bad one gives None.
         /// </summary>
         [Serializable]
-        internal class aw : FSharpFunc<ValidatedRequest, FSharpOption<MonitorData>>
+        internal class GoodRequestMonitorData : FSharpFunc<ValidatedRequest, FSharpOption<MonitorData>>
         {
-            internal aw() { }
+            internal GoodRequestMonitorData() { }
             public override FSharpOption<MonitorData> Invoke(ValidatedRequest v)
             {
                 if (v is ValidatedRequest.Good)
@@ -335,17 +335,17 @@ namespace Snmp
             return num;
         }
 
-        internal static int fn(IdInfo x, IdInfo y, Unit unitVar)
+        internal static int CompareIdInfo(IdInfo x, IdInfo y, Unit unitVar)
         {
             return CompareFields(LanguagePrimitives.GenericComparer, IdInfoFields(x), IdInfoFields(y), 0);
         }
 
-        internal static int fq(IComparer comp, IdInfo x, IdInfo y, Unit unitVar)
+        internal static int CompareIdInfoUsing(IComparer comp, IdInfo x, IdInfo y, Unit unitVar)
         {
             return CompareFields(comp, IdInfoFields(x), IdInfoFields(y), 0);
         }
 
-        internal static int fr(IEqualityComparer comp, IdInfo x, Unit unitVar)
+        internal static int HashIdInfo(IEqualityComparer comp, IdInfo x, Unit unitVar)
         {
             return HashFields(comp, 0, IdInfoFields(x));
         }
@@ -353,7 +353,7 @@ namespace Snmp
         /// <summary>
         /// The fields after id, group id and device id, which Equals(object, comp) has checked.
         /// </summary>
-        internal static bool fs(IdInfo x, IdInfo y, IEqualityComparer comp, Unit unitVar)
+        internal static bool EqualIdInfoAfterDeviceId(IdInfo x, IdInfo y, IEqualityComparer comp, Unit unitVar)
         {
             return EqualFields(comp, IdInfoFields(x), IdInfoFields(y), 3);
         }
@@ -361,19 +361,19 @@ namespace Snmp
         /// <summary>
         /// The fields after id and group id, which Equals(IdInfo) has checked.
         /// </summary>
-        internal static bool ft(IdInfo x, IdInfo y, Unit unitVar)
+        internal static bool EqualIdInfoAfterGroupId(IdInfo x, IdInfo y, Unit unitVar)
         {
             return EqualFields(LanguagePrimitives.GenericEqualityERComparer, IdInfoFields(x), IdInfoFields(y), 2);
         }
 
-        internal static int fu(MonitorData x, MonitorData y, Unit unitVar)
+        internal static int CompareMonitorData(MonitorData x, MonitorData y, Unit unitVar)
         {
             return CompareFields(LanguagePrimitives.GenericComparer, MonitorDataFields(x), MonitorDataFields(y), 0);
         }
 
-        internal static int fv(MonitorData x, MonitorData y, Unit unitVar)
+        internal static int CompareMonitorDataStructural(MonitorData x, MonitorData y, Unit unitVar)
         {
-            return fu(x, y, unitVar);
+            return CompareMonitorData(x, y, unitVar);
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace Snmp
       // same packet are ignored. A response with no binding gives null, which ends as an error result.
       AsnType value = p.Pdu.VbCount > 0 ? p.Pdu.VbList[0].Value : null;
       Rule rule = new Rule(GetGoodRequestData(r).ruleAlertValue, GetGoodRequestData(r).ruleDescValue);
-      FSharpOption<Tuple<Op, SnmpValue>> parsed = Evaluation.parse(rule.fj);
+      FSharpOption<Tuple<Op, SnmpValue>> parsed = Evaluation.parse(rule.alertValue);
       // F# None is represented as null, so a null here means the rule's alert text could not be
       // parsed into an operator and a value.
       if (parsed == null)
@@ -374,7 +374,7 @@ namespace Snmp
         {
           if (obj != null)
           {
-            return Api.fn(this, obj, null);
+            return Api.CompareIdInfo(this, obj, null);
           }
           else
           {
@@ -410,7 +410,7 @@ namespace Snmp
         {
           if ((Api.IdInfo)obj != null)
           {
-            return Api.fq(comp, this, objTyped, null);
+            return Api.CompareIdInfoUsing(comp, this, objTyped, null);
           }
           else
           {
@@ -427,7 +427,7 @@ namespace Snmp
         }
         else
         {
-          return Api.fr(comp, this, null);
+          return Api.HashIdInfo(comp, this, null);
         }
       }
       
@@ -461,7 +461,7 @@ namespace Snmp
               {
                 if (this.deviceIdValue == objTyped.deviceIdValue)
                 {
-                  return Api.fs(this, objTyped, comp, null);
+                  return Api.EqualIdInfoAfterDeviceId(this, objTyped, comp, null);
                 }
                 else
                 {
@@ -502,7 +502,7 @@ namespace Snmp
             {
               if (this.groupIdValue == obj.groupIdValue)
               {
-                return Api.ft(this, obj, null);
+                return Api.EqualIdInfoAfterGroupId(this, obj, null);
               }
               else
               {
@@ -628,7 +628,7 @@ namespace Snmp
         {
           if (obj != null)
           {
-            return Api.fu(this, obj, null);
+            return Api.CompareMonitorData(this, obj, null);
           }
           else
           {
@@ -663,7 +663,7 @@ namespace Snmp
         {
           if ((Api.MonitorData)obj != null)
           {
-            return Api.fv(this, objTyped, null);
+            return Api.CompareMonitorDataStructural(this, objTyped, null);
           }
           else
           {

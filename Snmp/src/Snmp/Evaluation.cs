@@ -16,15 +16,15 @@ namespace Snmp
     public sealed class Rule
     {
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal readonly string fj;
+        internal readonly string alertValue;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        internal readonly string fk;
+        internal readonly string descriptionValue;
 
         public Rule(string alert, string description)
         {
-            this.fj = alert;
-            this.fk = description;
+            this.alertValue = alert;
+            this.descriptionValue = description;
         }
     }
 
@@ -260,7 +260,7 @@ namespace Snmp
             while (true)
             {
                 int state = states.Peek();
-                int action = Parser.GotoTargets[state];
+                int action = Parser.ImmediateActions[state];
                 if (action == 65535)
                 {
                     if (lookahead == null)
@@ -282,7 +282,7 @@ namespace Snmp
                         break;
                     case 0x4000:
                         int production = action & 0x3FFF;
-                        object[] symbols = new object[Parser.ExpectedCounts[production]];
+                        object[] symbols = new object[Parser.ReductionSymbolCounts[production]];
                         for (int i = symbols.Length - 1; i >= 0; i--)
                         {
                             states.Pop();
@@ -301,8 +301,8 @@ namespace Snmp
                         {
                             value = Tuple.Create<Op, SnmpValue>(ProductionOps[production], (SnmpValue)symbols[symbols.Length - 1]);
                         }
-                        int nonterminal = Parser.RuleLengths[production];
-                        states.Push(LookupRow(Parser.StateTransitions, Parser.StartStates[nonterminal], states.Peek()));
+                        int nonterminal = Parser.ProductionNonterminals[production];
+                        states.Push(LookupRow(Parser.StateTransitions, Parser.GotoOffsets[nonterminal], states.Peek()));
                         values.Push(value);
                         break;
                     case 0xC000:

@@ -5,14 +5,14 @@ namespace Snmp {
 /// </summary>
 internal static class Parser {
     internal static readonly ushort[] StateTransitions;
-    internal static readonly ushort[] StartStates;
-    internal static readonly ushort[] RuleDefinitions;
-    internal static readonly ushort[] RuleOffsets;
+    internal static readonly ushort[] GotoOffsets;
+    internal static readonly ushort[] StateProductions;
+    internal static readonly ushort[] StateProductionOffsets;
     internal static readonly ushort[] ActionEntries;
     internal static readonly ushort[] ActionOffsets;
-    internal static readonly ushort[] ExpectedCounts;
-    internal static readonly ushort[] RuleLengths;
-    internal static readonly ushort[] GotoTargets;
+    internal static readonly ushort[] ReductionSymbolCounts;
+    internal static readonly ushort[] ProductionNonterminals;
+    internal static readonly ushort[] ImmediateActions;
     internal static int CurrentIndex;
     /// <summary>
     /// This runs once, before any field is first used. readonly fixes only the array references, so
@@ -62,15 +62,15 @@ internal static class Parser {
         // Offsets into StateTransitions are counted in pairs, not entries, so the element index is
         // twice the value. Row 3 starts at 8, which is index 16. Its count of 9 gives 2 + 18 = 20
         // entries, ending exactly at the array length of 36.
-        StartStates = new ushort[] {
+        GotoOffsets = new ushort[] {
             (ushort)0,
             (ushort)1,
             (ushort)3,
             (ushort)8};
         // Each row is a count followed by that many values, all in 0 to 15, the index range of
-        // RuleLengths and ExpectedCounts. Row 2 is 13 followed by 1 through 13, filling indices 4
-        // to 17.
-        RuleDefinitions = new ushort[] {
+        // ProductionNonterminals and ReductionSymbolCounts. Row 2 is 13 followed by 1 through 13,
+        // filling indices 4 to 17.
+        StateProductions = new ushort[] {
             (ushort)1,
             (ushort)0,
             (ushort)1,
@@ -164,10 +164,10 @@ internal static class Parser {
             (ushort)14,
             (ushort)1,
             (ushort)15};
-        // These are entry indices, not pairs, into RuleDefinitions. The 36 entries match
-        // ActionOffsets and GotoTargets. The last is 91, and its row (1, 15) ends at the array's
-        // 93rd entry.
-        RuleOffsets = new ushort[] {
+        // These are entry indices, not pairs, into StateProductions. The 36 entries match
+        // ActionOffsets and ImmediateActions. The last is 91, and its row (1, 15) ends at the
+        // array's 93rd entry.
+        StateProductionOffsets = new ushort[] {
             (ushort)0,
             (ushort)2,
             (ushort)4,
@@ -385,9 +385,9 @@ internal static class Parser {
             (ushort)65,
             (ushort)66,
             (ushort)67};
-        // This runs parallel to RuleLengths: both have 16 entries covering the indices 0 to 15
-        // used by RuleDefinitions and by the low bits of 16385 to 16399.
-        ExpectedCounts = new ushort[] {
+        // This runs parallel to ProductionNonterminals: both have 16 entries covering the indices 0
+        // to 15 used by StateProductions and by the low bits of 16385 to 16399.
+        ReductionSymbolCounts = new ushort[] {
             (ushort)1,
             (ushort)4,
             (ushort)5,
@@ -404,7 +404,7 @@ internal static class Parser {
             (ushort)4,
             (ushort)1,
             (ushort)1};
-        RuleLengths = new ushort[] {
+        ProductionNonterminals = new ushort[] {
             (ushort)0,
             (ushort)1,
             (ushort)1,
@@ -424,7 +424,7 @@ internal static class Parser {
         // There is one entry per state. Where a state's ActionEntries row has count 0, this holds
         // that row's default value; for state 5 it is 16385 in both places. Every other state
         // holds 65535.
-        GotoTargets = new ushort[] {
+        ImmediateActions = new ushort[] {
             (ushort)65535,
             (ushort)49152,
             (ushort)65535,

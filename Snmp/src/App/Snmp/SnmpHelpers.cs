@@ -14,8 +14,8 @@ namespace App.Snmp
         {
             // ParseRequests and MonitorDataFilter are set only here, in the static constructor, so
             // they are fixed before any member of SnmpHelpers is first used.
-            ParseRequests = new global::Snmp.Api.av();
-            MonitorDataFilter = new global::Snmp.Api.aw();
+            ParseRequests = new global::Snmp.Api.RequestDeserializer();
+            MonitorDataFilter = new global::Snmp.Api.GoodRequestMonitorData();
             Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Core.FSharpFunc<global::Snmp.Api.Request, global::Snmp.Api.Request>> incrementer = new global::Snmp.Api.RequestIdIncrementer();
             // RequestTransform wraps the incrementer, which takes an int before each Request, so
             // queries can be numbered by position.
