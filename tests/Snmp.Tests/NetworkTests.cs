@@ -55,7 +55,7 @@ namespace Snmp.Tests
             Assert.NotEmpty(engine.engineId.ToArray());
             Assert.True(engine.engineBoots >= 1);
             Assert.True(engine.engineSize >= 484);
-            Assert.Equal(validated[1].GetRequestIndentity(), discovered[1].GetRequestIndentity());
+            Assert.Equal(validated[1].GetRequestIdentity(), discovered[1].GetRequestIdentity());
             Assert.Same(validated[2], discovered[2]);
         }
 

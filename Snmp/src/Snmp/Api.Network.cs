@@ -86,37 +86,37 @@ namespace Snmp
         internal class SendDatagramWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public UdpClient udp;
-            public byte[] b;
-            public IPEndPoint e;
-            internal SendDatagramWorkflow(UdpClient udp, byte[] b, IPEndPoint e)
+            public byte[] bytes;
+            public IPEndPoint endPoint;
+            internal SendDatagramWorkflow(UdpClient udp, byte[] bytes, IPEndPoint endPoint)
             {
                 this.udp = udp;
-                this.b = b;
-                this.e = e;
+                this.bytes = bytes;
+                this.endPoint = endPoint;
             }
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                return FSharpAsync.Ignore<int>(Api.SendBytesAsync(this.udp, this.b, this.e));
+                return FSharpAsync.Ignore<int>(Api.SendBytesAsync(this.udp, this.bytes, this.endPoint));
             }
         }
 
         internal class RunAllWorkflow : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
-            public IEnumerable<FSharpAsync<Unit>> f;
-            internal RunAllWorkflow(IEnumerable<FSharpAsync<Unit>> f)
+            public IEnumerable<FSharpAsync<Unit>> sends;
+            internal RunAllWorkflow(IEnumerable<FSharpAsync<Unit>> sends)
             {
-                this.f = f;
+                this.sends = sends;
             }
             public override FSharpAsync<Unit> Invoke(Unit unitVar)
             {
-                return FSharpAsync.Ignore<Unit[]>(FSharpAsync.Parallel<Unit>(this.f));
+                return FSharpAsync.Ignore<Unit[]>(FSharpAsync.Parallel<Unit>(this.sends));
             }
         }
 
         /// <summary>
-        /// One poll of the collector. m holds the sends of the requests still unanswered, by id;
-        /// xr the answers so far. Ends when m is empty or about 3 seconds have passed, and sends
-        /// m again at each second boundary.
+        /// One poll of the collector. pending holds the sends of the requests still unanswered, by
+        /// id; results the answers so far. Ends when pending is empty or about 3 seconds have
+        /// passed, and sends pending again at each second boundary.
         /// </summary>
         internal class ListenWorkflow<a> : FSharpFunc<Unit, FSharpAsync<FSharpList<a>>>
         {
@@ -125,22 +125,22 @@ namespace Snmp
             public FSharpMailboxProcessor<CollectorMsg> collector;
             public CancellationTokenSource listenCancel;
             public Stopwatch timer;
-            public FSharpMap<int, FSharpAsync<Unit>> m;
-            public FSharpList<a> xr;
-            internal ListenWorkflow(FSharpFunc<byte[], FSharpOption<Tuple<int, a>>> dec, UdpClient udp, FSharpMailboxProcessor<CollectorMsg> collector, CancellationTokenSource listenCancel, Stopwatch timer, FSharpMap<int, FSharpAsync<Unit>> m, FSharpList<a> xr)
+            public FSharpMap<int, FSharpAsync<Unit>> pending;
+            public FSharpList<a> results;
+            internal ListenWorkflow(FSharpFunc<byte[], FSharpOption<Tuple<int, a>>> dec, UdpClient udp, FSharpMailboxProcessor<CollectorMsg> collector, CancellationTokenSource listenCancel, Stopwatch timer, FSharpMap<int, FSharpAsync<Unit>> pending, FSharpList<a> results)
             {
                 this.dec = dec;
                 this.udp = udp;
                 this.collector = collector;
                 this.listenCancel = listenCancel;
                 this.timer = timer;
-                this.m = m;
-                this.xr = xr;
+                this.pending = pending;
+                this.results = results;
             }
             public override FSharpAsync<FSharpList<a>> Invoke(Unit unitVar)
             {
-                FSharpMap<int, FSharpAsync<Unit>> pending = this.m;
-                FSharpList<a> results = this.xr;
+                FSharpMap<int, FSharpAsync<Unit>> pending = this.pending;
+                FSharpList<a> results = this.results;
                 FSharpList<byte[]> received = this.collector.PostAndReply<FSharpList<byte[]>>(FSharpFunc<FSharpAsyncReplyChannel<FSharpList<byte[]>>, CollectorMsg>.FromConverter(CollectorMsg.NewGet), null);
                 foreach (byte[] datagram in received)
                 {
@@ -188,14 +188,14 @@ namespace Snmp
                 CancellationTokenSource listenCancel = new CancellationTokenSource();
                 FSharpMailboxProcessor<CollectorMsg> collector = FSharpMailboxProcessor<CollectorMsg>.Start(new CollectorStartStep(), FSharpOption<CancellationToken>.Some(listenCancel.Token));
                 FSharpAsync.Start(new UdpReceiveLoop(new IPEndPoint(IPAddress.Any, 0), udp, collector).Invoke(null), FSharpOption<CancellationToken>.Some(listenCancel.Token));
-                FSharpMap<int, FSharpAsync<Unit>> m = MapModule.Empty<int, FSharpAsync<Unit>>();
+                FSharpMap<int, FSharpAsync<Unit>> pending = MapModule.Empty<int, FSharpAsync<Unit>>();
                 foreach (Request r in this.requests)
                 {
                     IdInfo id = GetRequestIdentity(r);
-                    m = m.Add(id.idValue, Api.SendDatagramAsync(udp, this.enc.Invoke(r), new IPEndPoint(IPAddress.Parse(id.ipValue), 161)));
+                    pending = pending.Add(id.idValue, Api.SendDatagramAsync(udp, this.enc.Invoke(r), new IPEndPoint(IPAddress.Parse(id.ipValue), 161)));
                 }
                 Stopwatch timer = Stopwatch.StartNew();
-                return ExtraTopLevelOperators.DefaultAsyncBuilder.Combine<FSharpList<a>>(SendAll(m), Api.ListenForResponsesAsync<a>(this.dec, udp, collector, listenCancel, timer, m, FSharpList<a>.Empty));
+                return ExtraTopLevelOperators.DefaultAsyncBuilder.Combine<FSharpList<a>>(SendAll(pending), Api.ListenForResponsesAsync<a>(this.dec, udp, collector, listenCancel, timer, pending, FSharpList<a>.Empty));
             }
         }
 
@@ -323,7 +323,7 @@ namespace Snmp
 
         internal static int RowId(ValidatedRequest v)
         {
-            return v.GetRequestIndentity().idValue;
+            return v.GetRequestIdentity().idValue;
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace Snmp
             internal GroupIdSelector() { }
             public override int Invoke(Tuple<ValidatedRequest, FSharpOption<SnmpPacket>, FSharpOption<Evaluation.EvaluationResult>> row)
             {
-                return row.Item1.GetRequestIndentity().groupIdValue;
+                return row.Item1.GetRequestIdentity().groupIdValue;
             }
         }
 
@@ -58,7 +58,7 @@ namespace Snmp
             internal DeviceIdSelector() { }
             public override int Invoke(Tuple<ValidatedRequest, FSharpOption<SnmpPacket>, FSharpOption<Evaluation.EvaluationResult>> row)
             {
-                return row.Item1.GetRequestIndentity().deviceIdValue;
+                return row.Item1.GetRequestIdentity().deviceIdValue;
             }
         }
 
@@ -96,7 +96,7 @@ namespace Snmp
                 List<SnmpDeviceStruct> devices = new List<SnmpDeviceStruct>();
                 foreach (Tuple<int, IEnumerable<Tuple<ValidatedRequest, FSharpOption<SnmpPacket>, FSharpOption<Evaluation.EvaluationResult>>>> rows in group.Item2)
                 {
-                    IdInfo id = SeqModule.Head(rows.Item2).Item1.GetRequestIndentity();
+                    IdInfo id = SeqModule.Head(rows.Item2).Item1.GetRequestIdentity();
                     result.Name = id.groupNameValue;
                     SnmpDeviceStruct device = new SnmpDeviceStruct();
                     device.Id = id.deviceIdValue;

@@ -188,7 +188,7 @@ namespace Snmp
             /// The result is the same whether the request is Good or Bad. Only the protocol version
             /// of the wrapped request decides which data record is read.
             /// </summary>
-            public IdInfo GetRequestIndentity()
+            public IdInfo GetRequestIdentity()
             {
                 if (this is Api.ValidatedRequest.Bad)
                 {

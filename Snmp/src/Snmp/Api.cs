@@ -102,44 +102,38 @@ namespace Snmp
         }
 
         public static IdInfo GetRequestIdentity(
-              Request _arg1
+              Request request
             )
         {
-            Request.V3Request v3RequestIndentifier;
             // Any request that is not a V3Request is cast to V2Request, so a third case would
             // throw InvalidCastException here.
-            if ((_arg1 is Request.V3Request))
+            if (request is Request.V3Request)
             {
-                v3RequestIndentifier = (Request.V3Request)_arg1;
-                return v3RequestIndentifier.item.idInfoValue;
+                return ((Request.V3Request)request).item.idInfoValue;
             }
-            Request.V2Request v2RequestIdentifier = (Request.V2Request)_arg1;
-            return v2RequestIdentifier.item.idInfoValue;
+            return ((Request.V2Request)request).item.idInfoValue;
         }
 
         public static FSharpOption<MonitorData> GetRequestData(
-              Request _arg1
+              Request request
             )
         {
-            Request.V3Request v3RequestIndentifier;
-            if ((_arg1 is Request.V3Request))
+            if (request is Request.V3Request)
             {
-                v3RequestIndentifier = (Request.V3Request)_arg1;
-                return v3RequestIndentifier.item.monitorDataValue;
+                return ((Request.V3Request)request).item.monitorDataValue;
             }
-            Request.V2Request v2RequestIdentifier = (Request.V2Request)_arg1;
-            return v2RequestIdentifier.item.monitorDataValue;
+            return ((Request.V2Request)request).item.monitorDataValue;
         }
 
         public static Request GetRequest(
-              ValidatedRequest _arg1
+              ValidatedRequest validatedRequest
             )
         {
-            if (_arg1 is ValidatedRequest.Bad)
+            if (validatedRequest is ValidatedRequest.Bad)
             {
-                return ((ValidatedRequest.Bad)_arg1).item;
+                return ((ValidatedRequest.Bad)validatedRequest).item;
             }
-            return ((ValidatedRequest.Good)_arg1).item;
+            return ((ValidatedRequest.Good)validatedRequest).item;
         }
 
         static public FSharpFunc<ValidatedRequest, FSharpOption<MonitorData>> GetValidatedRequestData
@@ -156,16 +150,13 @@ namespace Snmp
             , ValidatedRequest twoTrackInput
             )
         {
-            ValidatedRequest.Bad badRequest;
             // A Bad input skips switchFunction and is passed on as Bad with the same request. This
             // is what stops a later check from running after an earlier one has failed.
-            if ((twoTrackInput is ValidatedRequest.Bad))
+            if (twoTrackInput is ValidatedRequest.Bad)
             {
-                badRequest = (ValidatedRequest.Bad)twoTrackInput;
-                return ValidatedRequest.NewBad(badRequest.item);
+                return ValidatedRequest.NewBad(((ValidatedRequest.Bad)twoTrackInput).item);
             }
-            ValidatedRequest.Good goodRequest = (ValidatedRequest.Good)twoTrackInput;
-            return switchFunction.Invoke(goodRequest.item);
+            return switchFunction.Invoke(((ValidatedRequest.Good)twoTrackInput).item);
         }
 
         public static ValidatedRequest ValidateIP(
@@ -173,10 +164,10 @@ namespace Snmp
             )
         {
             IdInfo idInfo = GetRequestIdentity(r);
-            IPAddress address = null;
+            IPAddress address;
             // Only a literal IPv4 or IPv6 address passes, so a host name is rejected here and
             // never resolved.
-            if (Tuple.Create<bool, IPAddress>(IPAddress.TryParse(idInfo.ipValue, out address), address).Item1)
+            if (IPAddress.TryParse(idInfo.ipValue, out address))
             {
                 return ValidatedRequest.NewGood(r);
             }
@@ -192,8 +183,7 @@ namespace Snmp
             // empty.
             if (option != null)
             {
-                FSharpOption<MonitorData> option2 = option;
-                MonitorData data = option2.Value;
+                MonitorData data = option.Value;
                 if (string.IsNullOrEmpty(data.oidValue))
                 {
                     return ValidatedRequest.NewBad(r);
@@ -207,11 +197,9 @@ namespace Snmp
               Request r
             )
         {
-            Request.V3Request v3RequestIdentifier;
-            if ((r is Request.V3Request))
+            if (r is Request.V3Request)
             {
-                v3RequestIdentifier = (Request.V3Request)r;
-                V3RequestData data = v3RequestIdentifier.item;
+                V3RequestData data = ((Request.V3Request)r).item;
                 // Only V3 requests whose security data has tag 3 are rejected. V2 requests always
                 // pass this check.
                 if (data.securityValue.Tag == 3)
@@ -245,29 +233,29 @@ namespace Snmp
         }
 
         public static bool IsV3Request(
-              Request _arg1
+              Request request
             )
         {
             // Anything that is not a V2Request counts as V3.
-            return !(_arg1 is Request.V2Request);
+            return !(request is Request.V2Request);
         }
 
         public static bool IsValid(
-              ValidatedRequest _arg1
+              ValidatedRequest validatedRequest
             )
         {
-            return !(_arg1 is ValidatedRequest.Bad);
+            return !(validatedRequest is ValidatedRequest.Bad);
         }
 
         public static Request UnwrapRequest(
-              ValidatedRequest _arg1
+              ValidatedRequest validatedRequest
             )
         {
-            if (_arg1 is ValidatedRequest.Bad)
+            if (validatedRequest is ValidatedRequest.Bad)
             {
-                return ((ValidatedRequest.Bad)_arg1).item;
+                return ((ValidatedRequest.Bad)validatedRequest).item;
             }
-            return ((ValidatedRequest.Good)_arg1).item;
+            return ((ValidatedRequest.Good)validatedRequest).item;
         }
 
         [CompilationArgumentCounts(new int[]
@@ -328,18 +316,18 @@ namespace Snmp
 
         internal static FSharpAsync<Unit> SendDatagramAsync(
               UdpClient udp
-            , byte[] b
-            , IPEndPoint e
+            , byte[] bytes
+            , IPEndPoint endPoint
             )
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SendDatagramWorkflow(udp, b, e));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new SendDatagramWorkflow(udp, bytes, endPoint));
         }
 
         internal static FSharpAsync<Unit> RunAllAsync(
-              IEnumerable<FSharpAsync<Unit>> f
+              IEnumerable<FSharpAsync<Unit>> sends
             )
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new RunAllWorkflow(f));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<Unit>(new RunAllWorkflow(sends));
         }
 
         internal static FSharpAsync<FSharpList<a>> ListenForResponsesAsync<a>(
@@ -348,11 +336,11 @@ namespace Snmp
             , FSharpMailboxProcessor<CollectorMsg> collector
             , CancellationTokenSource listenCancel
             , Stopwatch timer
-            , FSharpMap<int, FSharpAsync<Unit>> m
-            , FSharpList<a> xr
+            , FSharpMap<int, FSharpAsync<Unit>> pending
+            , FSharpList<a> results
             )
         {
-            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpList<a>>(new ListenWorkflow<a>(dec, udp, collector, listenCancel, timer, m, xr));
+            return ExtraTopLevelOperators.DefaultAsyncBuilder.Delay<FSharpList<a>>(new ListenWorkflow<a>(dec, udp, collector, listenCancel, timer, pending, results));
         }
 
         [CompilationArgumentCounts(new int[]
@@ -388,7 +376,7 @@ namespace Snmp
             }
         }
 
-        public static PrivacyProtocols mapEncyptionType(
+        public static PrivacyProtocols mapEncryptionType(
               SnmpEnc encryption
             )
         {
@@ -442,21 +430,21 @@ namespace Snmp
                     Encoding.UTF8.GetBytes(privacy.item2.item),
                     mapAuthenticationType(privacy.item3),
                     Encoding.UTF8.GetBytes(privacy.item4.item),
-                    mapEncyptionType(privacy.item5));
+                    mapEncryptionType(privacy.item5));
             }
             return packet;
         }
 
         internal static FSharpOption<Tuple<int, SnmpPacket>> MatchV3Response(
               FSharpList<Request> valid
-            , byte[] i
+            , byte[] bytes
             , Unit unitVar
             )
         {
             SnmpV3Packet sp = new SnmpV3Packet();
             // Reading only the USM header gives the message id before the body is authenticated or
             // decrypted. That id is needed to choose which request's credentials to decode with.
-            UserSecurityModel uSM = sp.GetUSM(i, i.Length);
+            sp.GetUSM(bytes, bytes.Length);
             int messageId = sp.MessageId;
             FSharpOption<Request> v = ListModule.TryFind<Request>(new MatchMessageId(messageId), valid);
             if (v == null)
@@ -481,7 +469,7 @@ namespace Snmp
             v3Packet.ScopedPdu.ContextEngineId.Set(v3Packet.USM.EngineId.ToArray());
             try
             {
-                int result = ((SnmpPacket)v3Packet).decode(i, i.Length);
+                v3Packet.decode(bytes, bytes.Length);
                 // The id returned is the one decoded from the reply, not the one read from the
                 // header earlier.
                 return FSharpOption<Tuple<int, SnmpPacket>>.Some(Tuple.Create<int, SnmpPacket>(v3Packet.MessageId, v3Packet));
