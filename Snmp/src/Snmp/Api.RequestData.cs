@@ -70,20 +70,20 @@ namespace Snmp
             return false;
         }
         else
-          return (object) obj == null;
+          return obj == null;
       }
 
       public bool Equals(Snmp.Api.MonitorData obj)
       {
         if (this != null)
         {
-          if ((object) obj != null)
+          if (obj != null)
             return ((string.Equals(this.oidValue, obj.oidValue) && string.Equals(this.oidDescriptionValue, obj.oidDescriptionValue)) && (string.Equals(this.ruleAlertValue, obj.ruleAlertValue) && string.Equals(this.ruleDescValue, obj.ruleDescValue))) && (this.ruleEnabledValue == obj.ruleEnabledValue);
           else
             return false;
         }
         else
-          return (object) obj == null;
+          return obj == null;
       }
 
       /// <summary>
@@ -162,15 +162,12 @@ namespace Snmp
       {
         if (this != null)
         {
-          if ((object) obj != null)
+          if (obj != null)
           {
             int num;
-            IComparer comp1 = (IComparer) LanguagePrimitives.GenericComparer;
-            Snmp.Api.IdInfo idInfo = this.idInfoValue;
-            Snmp.Api.IdInfo obj1 = obj.idInfoValue;
             // This overload always compares nested values with the F# generic comparer. The
             // IComparer overload below uses the comparer its caller passes instead.
-            num = idInfo.CompareTo((object) obj1, comp1);
+            num = this.idInfoValue.CompareTo(obj.idInfoValue, LanguagePrimitives.GenericComparer);
             if (num < 0)
               return num;
             else if (num > 0)
@@ -188,7 +185,7 @@ namespace Snmp
           else
             return 1;
         }
-        else if ((object) obj != null)
+        else if (obj != null)
           return -1;
         else
           return 0;
@@ -209,12 +206,12 @@ namespace Snmp
         Snmp.Api.V2RequestData v2RequestData = (Snmp.Api.V2RequestData) obj;
         if (this != null)
         {
-          if ((Snmp.Api.V2RequestData) obj != null)
+          if (v2RequestData != null)
           {
             int num;
             Snmp.Api.IdInfo idInfo = this.idInfoValue;
             Snmp.Api.IdInfo other = v2RequestData.idInfoValue;
-            num = idInfo.CompareTo((object) other, comp);
+            num = idInfo.CompareTo(other, comp);
             if (num < 0)
               return num;
             else if (num > 0)
@@ -230,7 +227,7 @@ namespace Snmp
           else
             return 1;
         }
-        else if ((Snmp.Api.V2RequestData) obj != null)
+        else if (v2RequestData != null)
           return -1;
         else
           return 0;
@@ -265,7 +262,7 @@ namespace Snmp
           {
             Snmp.Api.IdInfo idInfo = this.idInfoValue;
             Snmp.Api.IdInfo other = v2RequestData.idInfoValue;
-            if (idInfo.Equals((object) other, comp))
+            if (idInfo.Equals(other, comp))
             {
               if (!LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<Snmp.Api.MonitorData>>(comp, this.monitorDataValue, v2RequestData.monitorDataValue))
                 return false;
@@ -279,7 +276,7 @@ namespace Snmp
             return false;
         }
         else
-          return (object) obj == null;
+          return obj == null;
       }
 
       /// <summary>
@@ -290,7 +287,7 @@ namespace Snmp
       {
         if (this != null)
         {
-          if ((object) obj != null)
+          if (obj != null)
           {
             if (!this.idInfoValue.Equals(obj.idInfoValue))
               return false;
@@ -303,7 +300,7 @@ namespace Snmp
             return false;
         }
         else
-          return (object) obj == null;
+          return obj == null;
       }
 
       public sealed override bool Equals(object obj)
@@ -426,7 +423,7 @@ namespace Snmp
             Snmp.Api.IdInfo other = v3RequestData.idInfoValue;
             // Checks run in field order and stop at the first mismatch. Security is compared only
             // once id, rule and context already match.
-            if (idInfo.Equals((object) other, comp))
+            if (idInfo.Equals(other, comp))
             {
               if (!LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<Snmp.Api.MonitorData>>(comp, this.monitorDataValue, v3RequestData.monitorDataValue))
                 return false;
@@ -436,7 +433,7 @@ namespace Snmp
               {
                 Snmp.Api.V3SecurityData v3SecurityData = this.securityValue;
                 Snmp.Api.V3SecurityData other1 = v3RequestData.securityValue;
-                if (v3SecurityData.Equals((object) other1, comp))
+                if (v3SecurityData.Equals(other1, comp))
                   return LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<FSharpOption<Snmp.Api.V3AgentEngineData>>(comp, this.agentEngineValue, v3RequestData.agentEngineValue);
                 else
                   return false;
@@ -449,14 +446,14 @@ namespace Snmp
             return false;
         }
         else
-          return (object) obj == null;
+          return obj == null;
       }
 
       public bool Equals(Snmp.Api.V3RequestData obj)
       {
         if (this != null)
         {
-          if ((object) obj != null)
+          if (obj != null)
           {
             if (!this.idInfoValue.Equals(obj.idInfoValue))
               return false;
@@ -473,7 +470,7 @@ namespace Snmp
             return false;
         }
         else
-          return (object) obj == null;
+          return obj == null;
       }
 
       public sealed override bool Equals(object obj)
@@ -599,7 +596,7 @@ namespace Snmp
       {
         if (this != null)
         {
-          if ((object) obj != null)
+          if (obj != null)
           {
             int num1;
             int num2;
@@ -614,7 +611,7 @@ namespace Snmp
           else
             return 1;
         }
-        else if ((object) obj != null)
+        else if (obj != null)
           return -1;
         else
           return 0;
@@ -631,7 +628,7 @@ namespace Snmp
         Snmp.Api.V3SecurityData v3SecurityData = (Snmp.Api.V3SecurityData) obj;
         if (this != null)
         {
-          if ((Snmp.Api.V3SecurityData) obj != null)
+          if (v3SecurityData != null)
           {
             int num1;
             int num2;
@@ -643,7 +640,7 @@ namespace Snmp
           else
             return 1;
         }
-        else if ((Snmp.Api.V3SecurityData) obj != null)
+        else if (v3SecurityData != null)
           return -1;
         else
           return 0;
@@ -680,14 +677,14 @@ namespace Snmp
             return false;
         }
         else
-          return (object) obj == null;
+          return obj == null;
       }
 
       public bool Equals(Snmp.Api.V3SecurityData obj)
       {
         if (this != null)
         {
-          if ((object) obj != null)
+          if (obj != null)
           {
             int num;
             // Values of the same case are compared field by field in CompareV3SecurityData's
@@ -701,7 +698,7 @@ namespace Snmp
             return false;
         }
         else
-          return (object) obj == null;
+          return obj == null;
       }
 
       public sealed override bool Equals(object obj)

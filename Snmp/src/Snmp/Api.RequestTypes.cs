@@ -77,17 +77,7 @@ namespace Snmp
                 [DebuggerNonUserCode]
                 get
                 {
-                    Api.ValidatedRequest obj = this;
-                    int result;
-                    if (obj is Api.ValidatedRequest.Bad)
-                    {
-                        result = 1;
-                    }
-                    else
-                    {
-                        result = 0;
-                    }
-                    return result;
+                    return this is Api.ValidatedRequest.Bad ? 1 : 0;
                 }
             }
 
@@ -139,45 +129,19 @@ namespace Snmp
                 Api.ValidatedRequest g = obj as Api.ValidatedRequest;
                 if (g != null)
                 {
-                    Api.ValidatedRequest obj2 = this;
-                    int n;
-                    if (obj2 is Api.ValidatedRequest.Bad)
-                    {
-                        n = 1;
-                    }
-                    else
-                    {
-                        n = 0;
-                    }
-                    int n2 = n;
-                    Api.ValidatedRequest obj3 = g;
-                    int n3;
-                    if (obj3 is Api.ValidatedRequest.Bad)
-                    {
-                        n3 = 1;
-                    }
-                    else
-                    {
-                        n3 = 0;
-                    }
-                    int num = n3;
                     // The cases are known to be equal here, so casting g to the same case as this
                     // cannot fail.
-                    if (n2 == num)
+                    if (this.Tag == g.Tag)
                     {
                         if (this is Api.ValidatedRequest.Good)
                         {
                             Api.ValidatedRequest.Good good = (Api.ValidatedRequest.Good)this;
                             Api.ValidatedRequest.Good good2 = (Api.ValidatedRequest.Good)g;
-                            Api.Request r = good.item;
-                            Api.Request r2 = good2.item;
-                            return r.Equals(r2, comp);
+                            return good.item.Equals(good2.item, comp);
                         }
                         Api.ValidatedRequest.Bad bad = (Api.ValidatedRequest.Bad)this;
                         Api.ValidatedRequest.Bad bad2 = (Api.ValidatedRequest.Bad)g;
-                        Api.Request r3 = bad.item;
-                        Api.Request r4 = bad2.item;
-                        return r3.Equals(r4, comp);
+                        return bad.item.Equals(bad2.item, comp);
                     }
                     return false;
                 }
@@ -347,17 +311,7 @@ namespace Snmp
                 [DebuggerNonUserCode]
                 get
                 {
-                    Api.Request obj = this;
-                    int result;
-                    if (obj is Api.Request.V3Request)
-                    {
-                        result = 1;
-                    }
-                    else
-                    {
-                        result = 0;
-                    }
-                    return result;
+                    return this is Api.Request.V3Request ? 1 : 0;
                 }
             }
 
@@ -397,30 +351,8 @@ namespace Snmp
                 Api.Request v = obj as Api.Request;
                 if (v != null)
                 {
-                    Api.Request obj2 = this;
-                    int n;
-                    if (obj2 is Api.Request.V3Request)
-                    {
-                        n = 1;
-                    }
-                    else
-                    {
-                        n = 0;
-                    }
-                    int n2 = n;
-                    Api.Request obj3 = v;
-                    int n3;
-                    if (obj3 is Api.Request.V3Request)
-                    {
-                        n3 = 1;
-                    }
-                    else
-                    {
-                        n3 = 0;
-                    }
-                    int num = n3;
                     // Both sides have the same case here, so the casts below cannot fail.
-                    if (n2 == num)
+                    if (this.Tag == v.Tag)
                     {
                         if (this is Api.Request.V2Request)
                         {
@@ -668,17 +600,16 @@ namespace Snmp
             {
                 if (this != null)
                 {
-                    Api.V3AgentEngineData record = this;
                     int n = 0;
                     // Fields are mixed in reverse declaration order: size, time, boots, then id.
                     // Each step shifts the running value, so reordering the steps changes every
                     // hash even when the field values are the same.
-                    n = -1640531527 + (record.engineSizeValue + ((n << 6) + (n >> 2)));
-                    n = -1640531527 + (record.engineTimeValue + ((n << 6) + (n >> 2)));
-                    n = -1640531527 + (record.engineBootsValue + ((n << 6) + (n >> 2)));
+                    n = -1640531527 + (this.engineSizeValue + ((n << 6) + (n >> 2)));
+                    n = -1640531527 + (this.engineTimeValue + ((n << 6) + (n >> 2)));
+                    n = -1640531527 + (this.engineBootsValue + ((n << 6) + (n >> 2)));
                     // Only engineId goes through the comparer. The three ints are added as they
                     // are.
-                    n = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, record.engineIdValue) + ((n << 6) + (n >> 2)));
+                    n = -1640531527 + (LanguagePrimitives.HashCompare.GenericHashWithComparerIntrinsic(comp, this.engineIdValue) + ((n << 6) + (n >> 2)));
                     return n;
                 }
                 return 0;
@@ -700,14 +631,13 @@ namespace Snmp
                     Api.V3AgentEngineData other = obj as Api.V3AgentEngineData;
                     if (other != null)
                     {
-                        Api.V3AgentEngineData record = this;
-                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<OctetString>(comp, record.engineIdValue, other.engineIdValue))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityWithComparerIntrinsic<OctetString>(comp, this.engineIdValue, other.engineIdValue))
                         {
-                            if (record.engineBootsValue == other.engineBootsValue)
+                            if (this.engineBootsValue == other.engineBootsValue)
                             {
-                                if (record.engineTimeValue == other.engineTimeValue)
+                                if (this.engineTimeValue == other.engineTimeValue)
                                 {
-                                    return record.engineSizeValue == other.engineSizeValue;
+                                    return this.engineSizeValue == other.engineSizeValue;
                                 }
                                 return false;
                             }
@@ -730,14 +660,13 @@ namespace Snmp
                 {
                     if (null != obj)
                     {
-                        Api.V3AgentEngineData record = this;
-                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<OctetString>(record.engineIdValue, obj.engineIdValue))
+                        if (LanguagePrimitives.HashCompare.GenericEqualityERIntrinsic<OctetString>(this.engineIdValue, obj.engineIdValue))
                         {
-                            if (record.engineBootsValue == obj.engineBootsValue)
+                            if (this.engineBootsValue == obj.engineBootsValue)
                             {
-                                if (record.engineTimeValue == obj.engineTimeValue)
+                                if (this.engineTimeValue == obj.engineTimeValue)
                                 {
-                                    return record.engineSizeValue == obj.engineSizeValue;
+                                    return this.engineSizeValue == obj.engineSizeValue;
                                 }
                                 return false;
                             }
@@ -815,11 +744,9 @@ namespace Snmp
                 {
                     if (null != obj)
                     {
-                        Api.V3EncryptionKey record = this;
-                        Api.V3EncryptionKey record2 = obj;
                         // Uppercase sorts before lowercase here. For example, "B" comes before "a"
                         // because 'B' is 66 and 'a' is 97.
-                        return string.CompareOrdinal(record.item, record2.item);
+                        return string.CompareOrdinal(this.item, obj.item);
                     }
                     return 1;
                 }
@@ -844,22 +771,16 @@ namespace Snmp
             /// </summary>
             public int CompareTo(object obj, IComparer comp)
             {
-                Api.V3EncryptionKey record = (Api.V3EncryptionKey)obj;
+                Api.V3EncryptionKey other = (Api.V3EncryptionKey)obj;
                 if (this != null)
                 {
-                    if ((Api.V3EncryptionKey)obj != null)
+                    if (other != null)
                     {
-                        Api.V3EncryptionKey record2 = this;
-                        Api.V3EncryptionKey obj2 = record;
-                        {
-                            Api.V3EncryptionKey record3 = record2;
-                            Api.V3EncryptionKey record4 = obj2;
-                            return string.CompareOrdinal(record3.item, record4.item);
-                        }
+                        return string.CompareOrdinal(this.item, other.item);
                     }
                     return 1;
                 }
-                if ((Api.V3EncryptionKey)obj != null)
+                if (other != null)
                 {
                     return -1;
                 }
@@ -875,9 +796,8 @@ namespace Snmp
             {
                 if (this != null)
                 {
-                    Api.V3EncryptionKey record = this;
                     int n = 0;
-                    string text = record.item;
+                    string text = this.item;
                     // A null key string counts as 0, so its hash is -1640531527 + (0 + 0) =
                     // -1640531527.
                     int n2 = -1640531527 + ((text != null ? text.GetHashCode() : 0) + ((n << 6) + (n >> 2)));
@@ -902,8 +822,7 @@ namespace Snmp
                     Api.V3EncryptionKey other = obj as Api.V3EncryptionKey;
                     if (other != null)
                     {
-                        Api.V3EncryptionKey record = this;
-                        return string.Equals(record.item, other.item);
+                        return string.Equals(this.item, other.item);
                     }
                     return false;
                 }
@@ -920,8 +839,7 @@ namespace Snmp
                 {
                     if (null != obj)
                     {
-                        Api.V3EncryptionKey record = this;
-                        return string.Equals(record.item, obj.item);
+                        return string.Equals(this.item, obj.item);
                     }
                     return false;
                 }

@@ -397,7 +397,7 @@ namespace Snmp
         Api.IdInfo objTyped = (Api.IdInfo)obj;
         if (this == null)
         {
-          if ((Api.IdInfo)obj != null)
+          if (objTyped != null)
           {
             return -1;
           }
@@ -408,7 +408,7 @@ namespace Snmp
         }
         else
         {
-          if ((Api.IdInfo)obj != null)
+          if (objTyped != null)
           {
             return Api.CompareIdInfoUsing(comp, this, objTyped, null);
           }
@@ -650,7 +650,7 @@ namespace Snmp
         Api.MonitorData objTyped = (Api.MonitorData)obj;
         if (this == null)
         {
-          if ((Api.MonitorData)obj != null)
+          if (objTyped != null)
           {
             return -1;
           }
@@ -661,7 +661,7 @@ namespace Snmp
         }
         else
         {
-          if ((Api.MonitorData)obj != null)
+          if (objTyped != null)
           {
             return Api.CompareMonitorDataStructural(this, objTyped, null);
           }

@@ -32,8 +32,7 @@ namespace Snmp
                 if (this == null) { return (obj == null) ? 0 : ~1; }
                 // Any instance sorts after a null argument.
                 if (obj == null) { return 1; }
-                V3Username x = this; V3Username y = obj; System.Collections.IComparer thatComparer = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-                return string.CompareOrdinal(x.item, y.item);
+                return string.CompareOrdinal(this.item, obj.item);
             }
             /// <summary>
             /// An argument of another type throws InvalidCastException from the cast instead of
@@ -46,11 +45,10 @@ namespace Snmp
             /// </summary>
             public int CompareTo(object obj, System.Collections.IComparer comp)
             {
-                V3Username x = (V3Username)obj;
-                if (this == null) { return ((V3Username)obj == null) ? 0 : ~1; }
-                if ((V3Username)obj == null) { return 1; }
-                V3Username y = this; V3Username thatComparer = x;
-                return string.CompareOrdinal(y.item, thatComparer.item);
+                V3Username other = (V3Username)obj;
+                if (this == null) { return (other == null) ? 0 : ~1; }
+                if (other == null) { return 1; }
+                return string.CompareOrdinal(this.item, other.item);
             }
             /// <summary>
             /// With num starting at 0 the shifts add nothing, so the result is -1640531527 plus the
@@ -62,11 +60,8 @@ namespace Snmp
                 if (this != null)
                 {
                     int num = 0;
-                    V3Username y = this; num = 0;
-                    int item = -1640531527;
-                    string str = y.item;
-                    int num2 = (str != null) ? str.GetHashCode() : 0;
-                    num = item + (num2 + ((num << 6) + (num >> 2)));
+                    int num2 = (this.item != null) ? this.item.GetHashCode() : 0;
+                    num = -1640531527 + (num2 + ((num << 6) + (num >> 2)));
                     return num;
                 }
                 return 0;
@@ -86,8 +81,7 @@ namespace Snmp
                     V3Username username = obj as V3Username;
                     if (username != null)
                     {
-                        V3Username x = this; V3Username y = username;
-                        return string.Equals(x.item, y.item);
+                        return string.Equals(this.item, username.item);
                     }
                     return false;
                 }
@@ -101,8 +95,7 @@ namespace Snmp
             {
                 if (this == null) { return obj == null; }
                 if (obj == null) { return false; }
-                V3Username x = this; V3Username y = obj;
-                return string.Equals(x.item, y.item);
+                return string.Equals(this.item, obj.item);
             }
             /// <summary>
             /// Objects of any other type are never equal. Equal items give equal hashes, so
@@ -138,17 +131,15 @@ namespace Snmp
             {
                 if (this == null) { return (obj == null) ? 0 : ~1; }
                 if (obj == null) { return 1; }
-                V3Password x = this; V3Password y = obj; System.Collections.IComparer thatComparer = Microsoft.FSharp.Core.LanguagePrimitives.GenericComparer;
-                return string.CompareOrdinal(x.item, y.item);
+                return string.CompareOrdinal(this.item, obj.item);
             }
             public int CompareTo(object obj) { return CompareTo((V3Password)obj); }
             public int CompareTo(object obj, System.Collections.IComparer comp)
             {
-                V3Password x = (V3Password)obj;
-                if (this == null) { return ((V3Password)obj == null) ? 0 : ~1; }
-                if ((V3Password)obj == null) { return 1; }
-                V3Password y = this; V3Password thatComparer = x;
-                return string.CompareOrdinal(y.item, thatComparer.item);
+                V3Password other = (V3Password)obj;
+                if (this == null) { return (other == null) ? 0 : ~1; }
+                if (other == null) { return 1; }
+                return string.CompareOrdinal(this.item, other.item);
             }
             /// <summary>
             /// Same hash as V3Username. The result follows String.GetHashCode, which is not
@@ -159,11 +150,8 @@ namespace Snmp
                 if (this != null)
                 {
                     int num = 0;
-                    V3Password y = this; num = 0;
-                    int item = -1640531527;
-                    string str = y.item;
-                    int num2 = (str != null) ? str.GetHashCode() : 0;
-                    num = item + (num2 + ((num << 6) + (num >> 2)));
+                    int num2 = (this.item != null) ? this.item.GetHashCode() : 0;
+                    num = -1640531527 + (num2 + ((num << 6) + (num >> 2)));
                     return num;
                 }
                 return 0;
@@ -176,8 +164,7 @@ namespace Snmp
                     V3Password password = obj as V3Password;
                     if (password != null)
                     {
-                        V3Password x = this; V3Password y = password;
-                        return string.Equals(x.item, y.item);
+                        return string.Equals(this.item, password.item);
                     }
                     return false;
                 }
@@ -187,8 +174,7 @@ namespace Snmp
             {
                 if (this == null) { return obj == null; }
                 if (obj == null) { return false; }
-                V3Password x = this; V3Password y = obj;
-                return string.Equals(x.item, y.item);
+                return string.Equals(this.item, obj.item);
             }
             public sealed override bool Equals(object obj)
             {
