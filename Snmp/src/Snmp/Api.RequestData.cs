@@ -27,26 +27,22 @@ namespace Snmp
           // The flag goes first: from num = 0, an enabled rule gives -1640531527 + 1 = -1640531526
           // and a disabled one gives -1640531527.
           num = -1640531527 + ((!this.ruleEnabledValue ? 0 : 1) + ((num << 6) + (num >> 2)));
-          int num1 = -1640531527;
           string str = this.ruleDescValue;
           // A null string contributes 0.
           int num2 = str == null ? 0 : str.GetHashCode();
-          num = num1 + (num2 + ((num << 6) + (num >> 2)));
-          int num3 = -1640531527;
+          num = -1640531527 + (num2 + ((num << 6) + (num >> 2)));
           str = this.ruleAlertValue;
           int num4 = str == null ? 0 : str.GetHashCode();
-          num = num3 + (num4 + ((num << 6) + (num >> 2)));
-          int num5 = -1640531527;
+          num = -1640531527 + (num4 + ((num << 6) + (num >> 2)));
           str = this.oidDescriptionValue;
           int num6 = str == null ? 0 : str.GetHashCode();
-          num = num5 + (num6 + ((num << 6) + (num >> 2)));
-          int num7 = -1640531527;
+          num = -1640531527 + (num6 + ((num << 6) + (num >> 2)));
           str = this.oidValue;
           int num8 = str == null ? 0 : str.GetHashCode();
           // Fields are mixed in the reverse of the order Equals checks them. Since each step
           // shifts the running total, reordering changes every hash value but leaves equality
           // unchanged.
-          num = num7 + (num8 + ((num << 6) + (num >> 2)));
+          num = -1640531527 + (num8 + ((num << 6) + (num >> 2)));
           return num;
         }
         return 0;

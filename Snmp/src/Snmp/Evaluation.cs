@@ -261,7 +261,7 @@ namespace Snmp
             {
                 int state = states.Peek();
                 int action = Parser.ImmediateActions[state];
-                if (action == 65535)
+                if (action == ushort.MaxValue)
                 {
                     if (lookahead == null)
                     {
