@@ -92,7 +92,7 @@ namespace Snmp
         SnmpPacket packet = pack.Value;
         // Current is left at its default when there is no packet, no PDU or no variable binding. A
         // missing reading therefore shows up as an absent value rather than an error.
-        if ((object)packet.Pdu != null && packet.Pdu.VbCount > 0)
+        if (packet.Pdu != null && packet.Pdu.VbCount > 0)
         {
           rule.Current = packet.Pdu.VbList[0].Value.ToString();
         }

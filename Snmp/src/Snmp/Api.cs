@@ -286,7 +286,7 @@ namespace Snmp
                 {
                     // Pairs are consed onto res, so the output is in reverse order. For example,
                     // seq1 [x; y] with an empty res yields [(y, _); (x, _)].
-                    res = FSharpList<Tuple<a, FSharpOption<c>>>.Cons(Tuple.Create<a, FSharpOption<c>>(h, (FSharpOption<c>)null), res);
+                    res = FSharpList<Tuple<a, FSharpOption<c>>>.Cons(Tuple.Create<a, FSharpOption<c>>(h, null), res);
                 }
                 else
                 {
